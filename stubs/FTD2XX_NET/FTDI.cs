@@ -126,14 +126,18 @@ namespace FTD2XX_NET
         private FT_STATUS State()
         {
             if (!IsOpen) return FT_STATUS.FT_OTHER_ERROR;
-            return File.Exists(Environment.GetEnvironmentVariable("MNET_BOARD") ?? "") ? FT_STATUS.FT_OK : FT_STATUS.FT_DEVICE_NOT_FOUND;
+            return File.Exists(BoardPath) ? FT_STATUS.FT_OK : FT_STATUS.FT_DEVICE_NOT_FOUND;
+        }
+
+        private static string BoardPath
+        {
+            get { return Environment.GetEnvironmentVariable("MNET_BOARD") ?? ""; }
         }
 
         private bool ReadBoard()
         {
-            string path = Environment.GetEnvironmentVariable("MNET_BOARD");
-            if (path == null || !File.Exists(path)) return false;
-            string[] fields = File.ReadAllText(path).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (!File.Exists(BoardPath)) return false;
+            string[] fields = File.ReadAllText(BoardPath).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             unit = fields[0] == "-" ? -1 : int.Parse(fields[0]);
             input = Convert.ToByte(fields[1], 16);
             attribute = Convert.ToUInt32(fields[2], 16);
