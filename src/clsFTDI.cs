@@ -123,8 +123,8 @@ namespace MNET_STK_IO_Sample
 #region "データ受信処理"
         /// <summary>
         /// Waits until the reply size stops changing across 10 ms polls and is non-zero, then
-        /// drains it; with no reply this loop never ends, because GetRxBytesAvailable keeps
-        /// reporting zero.
+        /// drains it; with no reply for 100 polls (the 1000 ms read timeout) it gives up with
+        /// FT_OTHER_ERROR.
         /// </summary>
         public FTDI.FT_STATUS LSI_Read(ref byte[] dataBuffer, ref UInt32 numBytesRead)
         {
@@ -132,6 +132,7 @@ namespace MNET_STK_IO_Sample
 
             UInt32 rxBuff = 0;
             UInt32 rxBuff_pili = 0;
+            Int32 noReply = 0;
             do
             {
                 Thread.Sleep(10);
@@ -142,20 +143,29 @@ namespace MNET_STK_IO_Sample
                     Debug.WriteLine("Error: FTDI.GetRxBytesAvailable! [" + ftStatus.ToString() + "]");
                     return ftStatus;
                 }
+                if ((rxBuff == 0) && (++noReply >= 100))
+                {
+                    Debug.WriteLine("Error: FTDI.GetRxBytesAvailable! [ no reply ]");
+                    return FTDI.FT_STATUS.FT_OTHER_ERROR;
+                }
             } while ((rxBuff_pili != rxBuff) || (rxBuff == 0));
 
+            UInt32 numBytesTotal = 0;
+            byte[] readBuffer = new byte[dataBuffer.Length];
             do
             {
                 Thread.Sleep(0);
                 rxBuff_pili = rxBuff;
-                // Every pass reads into the start of dataBuffer, so data arriving after the first
-                // read overwrites earlier bytes, and numBytesRead reflects only the last pass.
-                ftStatus = ftHandle.Read(dataBuffer, rxBuff_pili, ref numBytesRead);
+                // Each pass is appended after the bytes already read, and numBytesRead ends as
+                // the total.
+                ftStatus = ftHandle.Read(readBuffer, rxBuff_pili, ref numBytesRead);
                 if (ftStatus != FTDI.FT_STATUS.FT_OK)
                 {
                     Debug.WriteLine("Error: FTDI.Read! [" + ftStatus.ToString() + "]");
                     return ftStatus;
                 }
+                Array.Copy(readBuffer, 0, dataBuffer, numBytesTotal, numBytesRead);
+                numBytesTotal += numBytesRead;
                 ftStatus = ftHandle.GetRxBytesAvailable(ref rxBuff);
                 if (ftStatus != FTDI.FT_STATUS.FT_OK)
                 {
@@ -163,6 +173,7 @@ namespace MNET_STK_IO_Sample
                     return ftStatus;
                 }
             } while (rxBuff != 0);
+            numBytesRead = numBytesTotal;
 
 
             return ftStatus;

@@ -163,6 +163,20 @@ public class Form1Tests : IDisposable
     }
 
     [Fact]
+    public void ReadWithNoReplyGivesUp()
+    {
+        Start("5 A5 12345678");
+        Assert.Equal(FTDI.FT_STATUS.FT_OK, mnet.MNETCenterComdWriteCyclicComm());
+        byte[] reply = new byte[1024];
+        uint count = 0;
+        FTDI.FT_STATUS status = FTDI.FT_STATUS.FT_OK;
+        Thread read = new Thread(() => status = new clsFTDI().LSI_Read(ref reply, ref count)) { IsBackground = true };
+        read.Start();
+        Assert.True(read.Join(3000));
+        Assert.NotEqual(FTDI.FT_STATUS.FT_OK, status);
+    }
+
+    [Fact]
     public void ClosingTheFormClosesTheBridge()
     {
         Start("5 A5 12345678");
