@@ -75,6 +75,7 @@ namespace MNET_STK_IO_Sample
                 System.Windows.Forms.MessageBox.Show(" G9001A not found" + Environment.NewLine
                                                         + " Connect Motionnet Stater Kit!", "Error");
                 Close();
+                return;
             }
             /* MNET_CENTER処理 */
             ftStatus = hMNET.MNETCenterComdWriteSoftwareReset();// ソフトウェアリセット処理
@@ -114,6 +115,7 @@ namespace MNET_STK_IO_Sample
             if (ftStatus == FTD2XX_NET.FTDI.FT_STATUS.FT_OK)    // 処理成功
             {
                 Device_Search();    // デバイス情報・属性情報読込み
+                if (IsDisposed) return;
                 Port_Data_Read();   // 入出力データ読み込み
                 // This runs before port0..port3 are taken from portrd, so it sends their current
                 // field values, which are zero on the first load.
@@ -188,6 +190,7 @@ namespace MNET_STK_IO_Sample
                     {
                         ftStatus = hMNET.MNETCenterComdReadDevAttribute(dno);
                         if (ftStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK) break;
+                        chkloop = 1;
                         for ( ; chkloop == 1; )   // 自動転送リードデータ有効時間待ち
                         {
                             ftStatus = hMNET.MNETCenterReadSts(ref Status, ref IntStatus);
