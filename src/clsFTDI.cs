@@ -48,11 +48,11 @@ namespace MNET_STK_IO_Sample
                 return ftStatus;
             }
 
-            byte InputOutputMAsk = 0x00;
-            byte BitMdde = 0x08;
+            byte InputOutputMask = 0x00;
+            byte BitMode = 0x08;
             // Bit mode 0x08 with an all-zero direction mask is set before any data is sent; the
             // byte written below is the first one the device receives in that mode.
-            ftStatus = ftHandle.SetBitMode(InputOutputMAsk, BitMdde);
+            ftStatus = ftHandle.SetBitMode(InputOutputMask, BitMode);
             if (ftStatus != FTDI.FT_STATUS.FT_OK)
             {
                 Debug.WriteLine("Error: FTDI.SetBitMode! [ " + ftStatus.ToString() + " ]");
@@ -131,12 +131,12 @@ namespace MNET_STK_IO_Sample
             FTDI.FT_STATUS ftStatus = new FTDI.FT_STATUS();
 
             UInt32 rxBuff = 0;
-            UInt32 rxBuff_pili = 0;
+            UInt32 rxBuff_prev = 0;
             Int32 noReply = 0;
             do
             {
                 Thread.Sleep(10);
-                rxBuff_pili = rxBuff;
+                rxBuff_prev = rxBuff;
                 ftStatus = ftHandle.GetRxBytesAvailable(ref rxBuff);
                 if (ftStatus != FTDI.FT_STATUS.FT_OK)
                 {
@@ -148,17 +148,17 @@ namespace MNET_STK_IO_Sample
                     Debug.WriteLine("Error: FTDI.GetRxBytesAvailable! [ no reply ]");
                     return FTDI.FT_STATUS.FT_OTHER_ERROR;
                 }
-            } while ((rxBuff_pili != rxBuff) || (rxBuff == 0));
+            } while ((rxBuff_prev != rxBuff) || (rxBuff == 0));
 
             UInt32 numBytesTotal = 0;
             byte[] readBuffer = new byte[dataBuffer.Length];
             do
             {
                 Thread.Sleep(0);
-                rxBuff_pili = rxBuff;
+                rxBuff_prev = rxBuff;
                 // Each pass is appended after the bytes already read, and numBytesRead ends as
                 // the total.
-                ftStatus = ftHandle.Read(readBuffer, rxBuff_pili, ref numBytesRead);
+                ftStatus = ftHandle.Read(readBuffer, rxBuff_prev, ref numBytesRead);
                 if (ftStatus != FTDI.FT_STATUS.FT_OK)
                 {
                     Debug.WriteLine("Error: FTDI.Read! [" + ftStatus.ToString() + "]");
