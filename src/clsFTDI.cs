@@ -25,7 +25,7 @@ namespace MNET_STK_IO_Sample
             if (!ftHandle.IsOpen)
             {
                 // Returns without closing, since the handle never opened.
-                Debug.WriteLine("Error: FTDI.penByDescription! [ " + ftStatus.ToString() + " ]");
+                Debug.WriteLine("Error: FTDI.OpenByDescription! [ " + ftStatus.ToString() + " ]");
                 return ftStatus;
             }
 
