@@ -82,7 +82,7 @@ namespace MNET_STK_IO_Sample
 
             rxBuf[send_len++] = 0x91;       //MNETⅡ側特殊REG リード
             rxBuf[send_len++] = 0x00;       //特殊REGアドレス（上位）
-            rxBuf[send_len++] = (byte)((byte)(0x78) + n);       //特殊REGアドレス（下位）
+            rxBuf[send_len++] = (byte)(0x78 + n);       //特殊REGアドレス（下位）
 
             ftStatus = hFTDI.LSI_Write(rxBuf, send_len);
             if (ftStatus == FTDI.FT_STATUS.FT_OK)
@@ -90,7 +90,7 @@ namespace MNET_STK_IO_Sample
                 ftStatus = hFTDI.LSI_Read(ref rxBuf, ref recieve_len);
             }
 
-            inf[n] = (byte)rxBuf[0];
+            inf[n] = rxBuf[0];
 
 
             return ftStatus;
@@ -116,7 +116,7 @@ namespace MNET_STK_IO_Sample
 
                 rxBuf[send_len++] = 0x91;       //MNETⅡ側特殊REG リード
                 rxBuf[send_len++] = 0x00;       //特殊REGアドレス（上位）
-                rxBuf[send_len++] = (byte)((byte)(0x78) + n);       //特殊REGアドレス（下位）
+                rxBuf[send_len++] = (byte)(0x78 + n);       //特殊REGアドレス（下位）
             }
 
             ftStatus = hFTDI.LSI_Write(rxBuf, send_len);
@@ -172,10 +172,10 @@ namespace MNET_STK_IO_Sample
                 ftStatus = hFTDI.LSI_Read(ref rxBuf, ref recieve_len);
             }
 
-            portA = (byte)rxBuf[0];
-            portB = (byte)rxBuf[2];
-            portC = (byte)rxBuf[4];
-            portD = (byte)rxBuf[6];
+            portA = rxBuf[0];
+            portB = rxBuf[2];
+            portC = rxBuf[4];
+            portD = rxBuf[6];
 
             return ftStatus;
         }
@@ -223,8 +223,8 @@ namespace MNET_STK_IO_Sample
                 ftStatus = hFTDI.LSI_Read(ref rxBuf, ref recieve_len);
             }
 
-            dataA = (byte)(rxBuf[0]);
-            dataB = (byte)(rxBuf[2]);
+            dataA = rxBuf[0];
+            dataB = rxBuf[2];
 
             return ftStatus;
         }
@@ -275,8 +275,8 @@ namespace MNET_STK_IO_Sample
                 ftStatus = hFTDI.LSI_Read(ref rxBuf, ref recieve_len);
             }
 
-            portA = (byte)(rxBuf[0]);
-            portB = (byte)(rxBuf[2]);
+            portA = rxBuf[0];
+            portB = rxBuf[2];
 
             return ftStatus;
         }
@@ -372,7 +372,6 @@ namespace MNET_STK_IO_Sample
 
             byte[] rxBuf = new byte[1024];
             int send_len = 0;
-            byte n = (byte)(devNo);
 
 
             rxBuf[send_len++] = 0x93;       //PLC側システムメモリ書き込み
